@@ -125,6 +125,10 @@ namespace Torritix.Clarity.Controls
             this.Style = Application.Current.TryFindResource("ClarityLightWindow") as Style;
 
             this.IsVisibleChanged += HandleIsVisibleChanged;
+
+            this.CommandBindings.Add(new CommandBinding(WindowCommands.CloseCommand, HandleCloseCommand));
+            this.CommandBindings.Add(new CommandBinding(WindowCommands.MinimizeCommand, HandleMinimizeCommand));
+            this.CommandBindings.Add(new CommandBinding(WindowCommands.MaximizeCommand, HandleMaximizeCommand));
         }
         #endregion
 
@@ -430,6 +434,21 @@ namespace Torritix.Clarity.Controls
             {
                 return;
             }
+        }
+        /// <summary>
+        /// Closes through this window's own Close, so the dialog stacks stay right.
+        /// </summary>
+        private void HandleCloseCommand(object sender, ExecutedRoutedEventArgs e)
+        {
+            this.Close();
+        }
+        private void HandleMinimizeCommand(object sender, ExecutedRoutedEventArgs e)
+        {
+            this.WindowState = WindowState.Minimized;
+        }
+        private void HandleMaximizeCommand(object sender, ExecutedRoutedEventArgs e)
+        {
+            this.WindowState = this.WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
         }
         private void HandleResizeWindow(object sender, MouseButtonEventArgs ea)
         {
