@@ -108,9 +108,10 @@ namespace Torritix.Clarity.Controls
                     {
                         if (targetLocation.X < 0)
                         {
-                            // The top and bottom tails are dereferenced here without a null check,
-                            // so a template with side tails must also supply them.
-                            _topTail.Visibility = _bottomTail.Visibility = _rightTail.Visibility = Visibility.Hidden;
+                            // A template with side tails may lack the top and bottom ones.
+                            if (_topTail != null) { _topTail.Visibility = Visibility.Hidden; }
+                            if (_bottomTail != null) { _bottomTail.Visibility = Visibility.Hidden; }
+                            _rightTail.Visibility = Visibility.Hidden;
 
                             _leftTail.Visibility = Visibility.Visible;
 
@@ -130,7 +131,9 @@ namespace Torritix.Clarity.Controls
                         }
                         else
                         {
-                            _topTail.Visibility = _bottomTail.Visibility = _leftTail.Visibility = Visibility.Hidden;
+                            if (_topTail != null) { _topTail.Visibility = Visibility.Hidden; }
+                            if (_bottomTail != null) { _bottomTail.Visibility = Visibility.Hidden; }
+                            _leftTail.Visibility = Visibility.Hidden;
 
                             _rightTail.Visibility = Visibility.Visible;
 
@@ -168,10 +171,10 @@ namespace Torritix.Clarity.Controls
                     
                     if (targetLocation.Y < 0)
                     {
-                        // The left and right tails are dereferenced here without a null check, so
-                        // all four tail parts are needed on this path.
-                        _bottomTail.Visibility = 
-                            _leftTail.Visibility = _rightTail.Visibility = Visibility.Hidden;
+                        // A template with top and bottom tails may lack the side ones.
+                        _bottomTail.Visibility = Visibility.Hidden;
+                        if (_leftTail != null) { _leftTail.Visibility = Visibility.Hidden; }
+                        if (_rightTail != null) { _rightTail.Visibility = Visibility.Hidden; }
 
                         _topTail.Visibility = Visibility.Visible;
 
@@ -189,9 +192,9 @@ namespace Torritix.Clarity.Controls
                     }
                     else
                     {
-                        _topTail.Visibility = 
-                            _leftTail.Visibility =
-                            _rightTail.Visibility = Visibility.Hidden;
+                        _topTail.Visibility = Visibility.Hidden;
+                        if (_leftTail != null) { _leftTail.Visibility = Visibility.Hidden; }
+                        if (_rightTail != null) { _rightTail.Visibility = Visibility.Hidden; }
 
                         _bottomTail.Visibility = Visibility.Visible;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -36,7 +37,8 @@ namespace Torritix.Clarity.Controls
         #region Static Dictionaries
         /// <summary>
         /// Each stack holds a base window and the dialogs opened over it, with the topmost last.
-        /// The first stack ever created becomes the default one that ShowDialog() with no id uses.
+        /// The first stack created becomes the default one that ShowDialog() with no id uses. When
+        /// its window closes, a remaining stack, if any, takes its place.
         /// </summary>
         private static Dictionary<string, Stack<Torritix_Window>> __windowStacks = new Dictionary<string, Stack<Torritix_Window>>();
         private static Stack<Torritix_Window> __defaultWindowStack = null;
@@ -185,14 +187,15 @@ namespace Torritix.Clarity.Controls
         #endregion
         #region Public Methods
         /// <summary>
-        /// Hides Window.Close, so calls made through a Window reference skip this stack cleanup.
+        /// Hides Window.Close, so calls made through a Window reference skip it. OnClosed still
+        /// drops a non-modal window's stack, and ShowDialog pops a dialog.
         /// </summary>
         public void Close()
         {
             this.IsClosing = true;
 
-            // A closing non-modal window drops its whole stack from the registry. The default
-            // stack reference is left unchanged.
+            // A closing non-modal window drops its whole stack from the registry. OnClosed moves
+            // the default stack on.
             if (!IsModal)
             {
                 if (this._windowStack != null)
@@ -365,6 +368,24 @@ namespace Torritix.Clarity.Controls
         }
         #endregion
         #region Private Methods
+        /// <summary>
+        /// Runs however the window closes, so a closed non-modal window leaves no stack behind
+        /// and is no longer the default dialog owner.
+        /// </summary>
+        protected override void OnClosed(EventArgs e)
+        {
+            base.OnClosed(e);
+
+            if (!IsModal && this._windowStack != null)
+            {
+                Torritix_Window.__windowStacks.Remove(WindowStackId);
+
+                if (Object.ReferenceEquals(Torritix_Window.__defaultWindowStack, this._windowStack))
+                {
+                    Torritix_Window.__defaultWindowStack = Torritix_Window.__windowStacks.Values.FirstOrDefault();
+                }
+            }
+        }
         /// <summary>
         /// The handle exists only from here on. Resizing and the message hook depend on it.
         /// </summary>
