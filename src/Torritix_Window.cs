@@ -545,7 +545,7 @@ namespace Torritix.Clarity.Controls
             MINMAXINFO mmi = (MINMAXINFO)Marshal.PtrToStructure(lParam, typeof(MINMAXINFO));
 
             // Adjust the maximized size and position to fit the work area of the correct monitor
-            uint MONITOR_DEFAULTTONEAREST = (uint)2;
+            uint MONITOR_DEFAULTTONEAREST = 2;
             IntPtr monitor = WinAPI.MonitorFromWindow(this._hwnd, MONITOR_DEFAULTTONEAREST);
 
             if (monitor != IntPtr.Zero)
