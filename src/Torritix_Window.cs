@@ -259,14 +259,14 @@ namespace Torritix.Clarity.Controls
 
                 try
                 {
-                    var thisHwnd = new WindowInteropHelper(this);
+                    var thisInteropHelper = new WindowInteropHelper(this);
                     var ownerHwnd = new WindowInteropHelper(owner).Handle;
 
                     // The owner handle is zero until the owner has a native window. In that case
                     // no native owner is set.
                     if (ownerHwnd != IntPtr.Zero)
                     {
-                        thisHwnd.Owner = ownerHwnd;
+                        thisInteropHelper.Owner = ownerHwnd;
 
                         if (ApplyWin10TabletModeDialogBehaviorFix) 
                         {
@@ -477,11 +477,11 @@ namespace Torritix.Clarity.Controls
             {
                 if (ea.ChangedButton == MouseButton.Left)
                 {
-                    var sndr = sender as FrameworkElement;
+                    var resizingEdge = sender as FrameworkElement;
 
-                    if (sndr != null)
+                    if (resizingEdge != null)
                     {
-                        switch (sndr.Name)
+                        switch (resizingEdge.Name)
                         {
                             case "PART_ResizeTopEdge": SendResizeWindowMessage(ResizeDirectionValue.Top); break;
                             case "PART_ResizeBottomEdge": SendResizeWindowMessage(ResizeDirectionValue.Bottom); break;
